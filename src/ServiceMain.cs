@@ -134,6 +134,14 @@ namespace AppAgent
             mTimer2_pz.Elapsed += new ElapsedEventHandler(mTimer2_pz_Elapsed);
             mTimer2_pz.Enabled = true;
             ShowSystemMesg("系统", "mTimer2_pz服务启动成功，扫描频率：5分钟");
+            // Timer3 reports the disk and CPU figures for ServerID every five minutes.
+            serverID = IniReadValue("ServerID");
+            mTimer3 = new System.Timers.Timer();
+            mTimer3.Interval = 300000;
+            mTimer3.AutoReset = true;
+            mTimer3.Elapsed += new ElapsedEventHandler(mTimer3_Elapsed);
+            mTimer3.Enabled = true;
+            ShowSystemMesg("系统", "mTimer3服务启动成功，扫描频率：5分钟");
             mTimer4 = new System.Timers.Timer();
             // This reuses Interval2, so Timer2 and Timer4 tick at the same rate but independently
             // of each other.
@@ -998,10 +1006,10 @@ namespace AppAgent
                             }
                             else
                             {
-                                // i1 runs from 0 through 10, so up to 11 new threads start per
-                                // tick. Example: 150 non-quality databases take 14 one-minute
+                                // i1 runs from 0 through 9, so up to 10 new threads start per
+                                // tick. Example: 150 non-quality databases take 15 one-minute
                                 // ticks.
-                                if (i1 <= 10)
+                                if (i1 < 10)
                                 {
                                     _dbListT2.Add(db);
                                     Listen = new ThreadStart(
@@ -1483,8 +1491,8 @@ namespace AppAgent
         private string getCPUInfo()
         {
             // The first NextValue of a new counter returns 0, so the counter is sampled every 100
-            // ms until a value rounds to at least 1. The result keeps the first four characters,
-            // e.g. 12.3456 becomes "12.3 %".
+            // ms until a value rounds to at least 1. The result keeps at most the first four
+            // characters, e.g. 12.3456 becomes "12.3 %" and 5 becomes "5 %".
             PerformanceCounter cpuCounter;
             cpuCounter = new PerformanceCounter("Processor", "% Processor Time", "_Total");
             float cupValue = 0;
@@ -1493,7 +1501,7 @@ namespace AppAgent
                 System.Threading.Thread.Sleep(100);
                 cupValue = cpuCounter.NextValue();
             } while (Convert.ToInt32(cupValue) <= 0);
-            return cupValue.ToString().Substring(0, 4) + " %";
+            return cupValue.ToString().Substring(0, Math.Min(4, cupValue.ToString().Length)) + " %";
         }
         #endregion
         /// <summary>
@@ -1624,7 +1632,7 @@ namespace AppAgent
                 DataSet dt = new DataSet();
                 adapter.Fill(dt, "esPublic_RemindSet");
                 adapter.Dispose();
-                ShowSystemMesg(db, "Timer4任务数：" + dt.Tables.Count.ToString());//不显示单个记录语句
+                ShowSystemMesg(db, "Timer4任务数：" + (dt.Tables.Count > 0 ? dt.Tables[0].Rows.Count : 0).ToString());//不显示单个记录语句
                 if (dt.Tables.Count < 1)
                 {
                     return;
@@ -1750,7 +1758,7 @@ namespace AppAgent
                                 if (time.TotalMinutes < 10)
                                 {
                                     mSystemService.SubmitReloadIIS(key, "10分钟内不允许重复清理，还剩余：" + Convert.ToInt32(10 - time.TotalMinutes).ToString() + "分钟。");
-                                    ShowSystemMesg("系统5", diskname + "盘开始清理...");
+                                    ShowSystemMesg("系统5", "10分钟内不允许重复清理，还剩余：" + Convert.ToInt32(10 - time.TotalMinutes).ToString() + "分钟。");
                                     return;
                                 }
                                 LastClearTime[diskname] = System.DateTime.Now;

@@ -208,4 +208,437 @@ namespace AppAgent.SystemService {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
     public delegate void CheckSystemLoginCompletedEventHandler(object sender, CheckSystemLoginCompletedEventArgs e);
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Web.Services.WebServiceBindingAttribute(Name="SystemServiceSoap", Namespace="http://tempuri.org/")]
+    public partial class SystemService : System.Web.Services.Protocols.SoapHttpClientProtocol {
+        
+        /// <remarks/>
+        public SystemService() {
+            this.Url = System.Configuration.ConfigurationManager.AppSettings["AppAgent_SystemService_SystemService"];
+        }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/SubmitReloadIIS", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public void SubmitReloadIIS(string key, string value) {
+            this.Invoke("SubmitReloadIIS", new object[] {
+                        key,
+                        value});
+        }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetClientServerInfo", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public void GetClientServerInfo(string serverID, string diskName, string diskSize, string cpuValue, string time, string cpuSize) {
+            this.Invoke("GetClientServerInfo", new object[] {
+                        serverID,
+                        diskName,
+                        diskSize,
+                        cpuValue,
+                        time,
+                        cpuSize});
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class AddLinkCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal AddLinkCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetJavaUrlCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetJavaUrlCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetShortLinkExistCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetShortLinkExistCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetShortLinkCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetShortLinkCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class AddLinkListCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal AddLinkListCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetShortLinkKeyCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetShortLinkKeyCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetShortLinkNumCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetShortLinkNumCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetMobLogCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetMobLogCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetTemplateSetCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetTemplateSetCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetTemplateTreeCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetTemplateTreeCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetTemplateContentCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetTemplateContentCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetTemplateByGuidCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetTemplateByGuidCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetDataStructCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetDataStructCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetSMSByKeyCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetSMSByKeyCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetMobUseCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetMobUseCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class EditMobUseCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal EditMobUseCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class SendMsgByUserCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal SendMsgByUserCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class PhoneSubmitCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal PhoneSubmitCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class PhoneLoginCheckCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal PhoneLoginCheckCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class PhoneLoginLoginCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal PhoneLoginLoginCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetOnlineUserCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetOnlineUserCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class LicenceWorkFlowCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal LicenceWorkFlowCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetClientUrlCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetClientUrlCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetClientByZYCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetClientByZYCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class SubmitErrorServerCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal SubmitErrorServerCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetHelpIndexCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetHelpIndexCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetHelpContentCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetHelpContentCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class AddTencentResidentInfoCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal AddTencentResidentInfoCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class RegisterClientCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal RegisterClientCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetTencentCommunityListCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetTencentCommunityListCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetWXKeysCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetWXKeysCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetWXTemplatesCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetWXTemplatesCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetMobileUsersCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetMobileUsersCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class UploadQQFileCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal UploadQQFileCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetQQMsgsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetQQMsgsCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetQQMsgOldCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetQQMsgOldCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetValdalorServerCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetValdalorServerCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetAutoUpdateCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetAutoUpdateCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetUpdateDocumentCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetUpdateDocumentCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetUpdateVersionUpdateCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetUpdateVersionUpdateCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetUpdateVersionSqlCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetUpdateVersionSqlCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetUpdateVersionCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetUpdateVersionCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetHelpPhoneCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetHelpPhoneCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetParkHelpCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetParkHelpCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetParkClientCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetParkClientCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetRequestKeyCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetRequestKeyCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetIOTDeviceCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetIOTDeviceCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class GetIOTsubrtuCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal GetIOTsubrtuCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class CheckLoginCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal CheckLoginCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.9149")]
+    public partial class CheckSystemLoginCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
+        
+        internal CheckSystemLoginCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) : 
+                base(exception, cancelled, userState) {
+        }
+    }
 }

@@ -1,0 +1,20 @@
+using System.ServiceProcess;
+
+namespace AppAgent
+{
+    static class Program
+    {
+        /// <summary>
+        /// 应用程序的主入口点。
+        /// </summary>
+        static void Main()
+        {
+            ServiceBase[] ServicesToRun;
+            ServicesToRun = new ServiceBase[]
+            {
+                new ServiceMain()
+            };
+            ServiceBase.Run(ServicesToRun);
+        }
+    }
+}
