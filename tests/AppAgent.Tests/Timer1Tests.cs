@@ -61,7 +61,7 @@ insert into esPublic_TimeRemind_Main(fldGuid,fldTitle,fldFieldGuid,fldParmValue,
             foreach (string db in new[] { "ESUAP3_Q1", "ESUAP3_Q2", "ESUAP3_Q3" })
             {
                 // Each plan takes seconds, so the first two are still running when the third's turn comes.
-                Agent.MakeDb(db, Work + Plan(A, "", "insert into work(what) values('" + db + "'); with recursive c(x) as (select 1 union all select x+1 from c where x<10000000) select count(*) from c", 0));
+                Agent.MakeDb(db, Work + Plan(A, "", "insert into work(what) values('" + db + "'); with recursive c(x) as (select 1 union all select x+1 from c where x<20000000) select count(*) from c", 0));
             }
             using (Agent agent = Agent.Started("DBList=ESUAP3_Q1,ESUAP3_Q2,ESUAP3_Q3", "CountTimer1=2", "RunHour=" + DateTime.Now.Hour))
             {
