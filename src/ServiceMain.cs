@@ -1757,8 +1757,9 @@ namespace AppAgent
                                 // whole tick, so remaining request files wait for the next one.
                                 if (time.TotalMinutes < 10)
                                 {
-                                    mSystemService.SubmitReloadIIS(key, "10分钟内不允许重复清理，还剩余：" + Convert.ToInt32(10 - time.TotalMinutes).ToString() + "分钟。");
-                                    ShowSystemMesg("系统5", "10分钟内不允许重复清理，还剩余：" + Convert.ToInt32(10 - time.TotalMinutes).ToString() + "分钟。");
+                                    string reply = "10分钟内不允许重复清理，还剩余：" + Convert.ToInt32(10 - time.TotalMinutes).ToString() + "分钟。";
+                                    mSystemService.SubmitReloadIIS(key, reply);
+                                    ShowSystemMesg("系统5", reply);
                                     return;
                                 }
                                 LastClearTime[diskname] = System.DateTime.Now;
