@@ -1059,8 +1059,9 @@ namespace AppAgent
         }
         /// <summary>
         /// Scans one database's RemindSet rows with fldEnable=1 and runs each through
-        /// esPublic_GetSelRemindRun. Quality databases use their own pzCon connection, and the
-        /// others share conTimer2. Both connect to Master, so every object is named as db.dbo.
+        /// esPublic_GetSelRemindRun. Quality databases (those in _lisPz, filled by chkPzDB before
+        /// any timer starts) use their own pzCon connection, and the others share conTimer2. Both
+        /// connect to Master, so every object is named as db.dbo.
         /// </summary>
         private void ThreadRun2(string dbServer, string db, string SaUser, string saPass)
         {
@@ -1071,7 +1072,7 @@ namespace AppAgent
             ShowSystemMesg(db, "Timer2开始扫描…");
             // For non-quality databases, the shared connection is rebuilt if missing or closed and
             // reopened if broken.
-            if (!pzCon.ContainsKey(db))
+            if (!_lisPz.Contains(db))
             {
                 #region 检查数据库连接
                 if (conTimer2 == null || conTimer2.State == ConnectionState.Closed)
@@ -1102,7 +1103,7 @@ namespace AppAgent
                 #endregion
             }
             SqlConnection conn1 = conTimer2;
-            if (pzCon.ContainsKey(db))
+            if (_lisPz.Contains(db))
             {
                 // pzCon entries are created closed by mTimer2_pz, so the first scan opens them
                 // here.
@@ -1198,7 +1199,7 @@ namespace AppAgent
                             ShowSystemMesg(db, "Timer2尝试重新连接");
                             try
                             {
-                                if (pzCon.ContainsKey(db))
+                                if (_lisPz.Contains(db))
                                 {
                                     if (pzCon[db] != null && pzCon[db].State != ConnectionState.Closed)
                                     {

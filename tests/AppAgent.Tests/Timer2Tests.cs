@@ -78,6 +78,22 @@ insert into outcome values('10000000-0000-0000-0000-000000000001','OK'),('200000
             }
         }
 
+        /// <summary>
+        /// mTimer2_pz writes pzCon on its first tick while Timer2's threads scan: ThreadRun2 tells
+        /// a quality database by _lisPz and leaves pzCon alone (here unusable) for the others.
+        /// </summary>
+        [Fact]
+        public void Timer2ScanOfOtherDatabasesDoesNotReadPzCon()
+        {
+            MakeDb("ESUAP3_NoPz");
+            using (Agent agent = Agent.Started("DBList=ESUAP3_NoPz"))
+            {
+                typeof(ServiceMain).GetField("pzCon", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(agent.Service, null);
+                agent.Call("ThreadRun2", Agent.Sql[0].Substring(9), "ESUAP3_NoPz", "sa", Agent.Sql[2].Substring(7));
+                Assert.Equal(3, Calls("ESUAP3_NoPz").Count);
+            }
+        }
+
         [Fact]
         public void Timer4RunsDueEnable2RowsAndLogsOnlyOK()
         {
