@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
@@ -233,13 +234,13 @@ namespace AppAgent
         private string SaUser = "", saPass = "";
         /// <summary>
         /// Databases whose Timer2 scan has started and not yet finished, used to skip overlap
-        /// between ticks.
+        /// between ticks. The scan threads remove their own database, so the set is synchronized.
         /// </summary>
-        private List<string> _lisdb = new List<string>();
+        private SynchronizedCollection<string> _lisdb = new SynchronizedCollection<string>();
         /// <summary>
         /// The same busy set, for Timer4.
         /// </summary>
-        private List<string> _lisdb4 = new List<string>();
+        private SynchronizedCollection<string> _lisdb4 = new SynchronizedCollection<string>();
         /// <summary>
         /// Quality databases, found once by chkPzDB at start-up. Timer2 leaves these to mTimer2_pz.
         /// </summary>
@@ -345,7 +346,7 @@ namespace AppAgent
                             if (_lisYSC.Contains(db).Equals(false) && _NowCount < _countT1)
                             {
                                 _lisYSC.Add(db);
-                                _NowCount++;
+                                Interlocked.Increment(ref _NowCount);
                                 _runing = _runing + db + " ";
                                 // Under C# 5 foreach rules each closure captures its own db, so
                                 // every thread gets a different database.
@@ -699,7 +700,7 @@ namespace AppAgent
             finally
             {
                 // Frees a queue slot for Timer1, even when the run failed.
-                _NowCount--;
+                Interlocked.Decrement(ref _NowCount);
                 try
                 {
                     if (conn != null && conn.State != ConnectionState.Closed)
@@ -1106,16 +1107,23 @@ namespace AppAgent
             if (_lisPz.Contains(db))
             {
                 // pzCon entries are created closed by mTimer2_pz, so the first scan opens them
-                // here.
+                // here. A failed open is logged, and the scan below then ends as an error.
                 conn1 = pzCon[db];
-                if (conn1.State == ConnectionState.Closed)
+                try
                 {
-                    conn1.Open();
+                    if (conn1.State == ConnectionState.Closed)
+                    {
+                        conn1.Open();
+                    }
+                    else if (conn1.State == ConnectionState.Broken)
+                    {
+                        conn1.Close();
+                        conn1.Open();
+                    }
                 }
-                else if (conn1.State == ConnectionState.Broken)
+                catch (System.Exception err)
                 {
-                    conn1.Close();
-                    conn1.Open();
+                    ShowSystemMesg(db, "Timer2连接数据库异常…" + err.Message);
                 }
             }
             DateTime time1 = System.DateTime.Now;
@@ -1276,9 +1284,10 @@ namespace AppAgent
         #endregion
         #region 品质数据库
         /// <summary>
-        /// One connection per quality database, created by mTimer2_pz and opened by ThreadRun2.
+        /// One connection per quality database, created by mTimer2_pz and opened by ThreadRun2,
+        /// whose threads read and replace entries while the timer adds more.
         /// </summary>
-        private Dictionary<string, SqlConnection> pzCon = new Dictionary<string, SqlConnection>();
+        private ConcurrentDictionary<string, SqlConnection> pzCon = new ConcurrentDictionary<string, SqlConnection>();
         /// <summary>
         /// Runs once at start-up. A database counts as a quality database when it has an enabled
         /// RemindSet row for the procedure named below. With an empty DBList it also sets dbList to
@@ -1316,14 +1325,23 @@ namespace AppAgent
                             string dbtmp = row[0].ToString().Trim();
                             result2 = result2 + dbtmp + ",";
                             string sqlselect = "select top 1 1 from " + dbtmp + ".dbo.esPublic_RemindSet where fldEnable=1 and fldPrc='sp_esFacility_GenerateInfo'";
-                            SqlDataAdapter adapter1 = new SqlDataAdapter(sqlselect, conn);
-                            DataSet ds1 = new DataSet();
-                            adapter1.Fill(ds1, "SysDatabases1");
-                            adapter1.Dispose();
-                            if (ds1.Tables.Count > 0 && ds1.Tables[0].Rows.Count > 0)
+                            // A database that can't be read is logged and passed over, so the
+                            // rest are still checked.
+                            try
                             {
-                                _lisPz.Add(dbtmp);
-                                result = result + dbtmp + ",";
+                                SqlDataAdapter adapter1 = new SqlDataAdapter(sqlselect, conn);
+                                DataSet ds1 = new DataSet();
+                                adapter1.Fill(ds1, "SysDatabases1");
+                                adapter1.Dispose();
+                                if (ds1.Tables.Count > 0 && ds1.Tables[0].Rows.Count > 0)
+                                {
+                                    _lisPz.Add(dbtmp);
+                                    result = result + dbtmp + ",";
+                                }
+                            }
+                            catch (System.Exception err)
+                            {
+                                ShowSystemMesg(dbtmp, "检查品质数据库出错" + err.Message);
                             }
                         }
                     }
@@ -1371,7 +1389,7 @@ namespace AppAgent
                         if (!pzCon.ContainsKey(db))
                         {
                             // Created closed; ThreadRun2 opens it.
-                            pzCon.Add(db, new SqlConnection("server=" + dbServer + ";database=Master;uid=" + SaUser + ";pwd=" + saPass + ";MultipleActiveResultSets=true;"));
+                            pzCon.TryAdd(db, new SqlConnection("server=" + dbServer + ";database=Master;uid=" + SaUser + ";pwd=" + saPass + ";MultipleActiveResultSets=true;"));
                         }
                         Listen = new ThreadStart(
                             () =>
@@ -1412,8 +1430,9 @@ namespace AppAgent
                 //发送磁盘信息
                 try
                 {
-                    // A drive that cannot be read throws and ends the loop. The catch logs it, and
-                    // disksize keeps only the drives read before it.
+                    // A drive that is not ready gives "0:0". Any other read error throws and ends
+                    // the loop. The catch logs it, and disksize keeps only the drives read before
+                    // it.
                     string[] str = Directory.GetLogicalDrives();
                     foreach (string s in str)
                     {
@@ -1442,8 +1461,8 @@ namespace AppAgent
         }
         /// <summary>
         /// Returns free and total size in GiB with one decimal. Example: 53687091200 free and
-        /// 107374182400 total bytes give "50:100". A drive not found gives "0:0". It also appends
-        /// the letter, with ":\" removed, to diskName.
+        /// 107374182400 total bytes give "50:100". A drive not found or not ready gives "0:0". It
+        /// also appends the letter, with ":\" removed, to diskName.
         /// </summary>
         public string GetAllDiskInfo(string HardDiskName)
         {
@@ -1452,7 +1471,7 @@ namespace AppAgent
             DriveInfo[] drives = DriveInfo.GetDrives();
             foreach (DriveInfo drive in drives)
             {
-                if (drive.Name == HardDiskName)
+                if (drive.Name == HardDiskName && drive.IsReady)
                 {
                     //右边可用空间
                     free = (double)drive.TotalFreeSpace / (1024.0 * 1024 * 1024);
@@ -1467,7 +1486,8 @@ namespace AppAgent
             return free.ToString() + ":" + size.ToString();
         }
         /// <summary>
-        /// Returns total size only, in GiB with one decimal, or "0" when no drive has that name.
+        /// Returns total size only, in GiB with one decimal, or "0" when no ready drive has that
+        /// name.
         /// </summary>
         public string GetAllDiskSize(string HardDiskName)
         {
@@ -1476,7 +1496,7 @@ namespace AppAgent
             DriveInfo[] drives = DriveInfo.GetDrives();
             foreach (DriveInfo drive in drives)
             {
-                if (drive.Name == hardDiskName)
+                if (drive.Name == hardDiskName && drive.IsReady)
                 {
                     //左边总空间
                     size = (double)drive.TotalSize / (1024.0 * 1024 * 1024);
@@ -1928,6 +1948,9 @@ DEALLOCATE tmp_Cursor
                                     // The script switches databases with its own use statements.
                                     SqlConnection conn = new SqlConnection("server=" + dbServer + ";database=Master;uid=" + SaUser + ";pwd=" + saPass + ";database=tempdb;");
                                     SqlCommand myCommand = new SqlCommand(sqlstr, conn);
+                                    // 0 means no command timeout: shrinking every database takes
+                                    // far longer than the default 30 seconds.
+                                    myCommand.CommandTimeout = 0;
                                     SqlDataAdapter runCommand = new SqlDataAdapter(myCommand);
                                     DataSet ds = new DataSet();
                                     runCommand.Fill(ds);
@@ -2034,7 +2057,7 @@ DEALLOCATE tmp_Cursor
             try
             {
                 ShowSystemMesg("系统5", "开始检测程序池【" + key+"】...");
-                Microsoft.Web.Administration.ServerManager appHostConfig = Microsoft.Web.Administration.ServerManager.OpenRemote("localhost");
+                using (Microsoft.Web.Administration.ServerManager appHostConfig = Microsoft.Web.Administration.ServerManager.OpenRemote("localhost"))
                 if (appHostConfig != null && appHostConfig.ApplicationPools != null && appHostConfig.Sites != null)
                 {
                     if (appHostConfig.ApplicationPools[key] == null)

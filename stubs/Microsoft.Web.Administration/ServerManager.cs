@@ -18,7 +18,7 @@ namespace Microsoft.Web.Administration
         Unknown = 4
     }
 
-    public class ServerManager
+    public class ServerManager : IDisposable
     {
         public static ServerManager OpenRemote(string serverName)
         {
@@ -28,6 +28,11 @@ namespace Microsoft.Web.Administration
         public ApplicationPoolCollection ApplicationPools { get; } = new ApplicationPoolCollection();
 
         public SiteCollection Sites { get; } = new SiteCollection();
+
+        /// <summary>Nothing to release: the pools file is opened and closed on each call.</summary>
+        public void Dispose()
+        {
+        }
 
         internal static string PoolsFile
         {

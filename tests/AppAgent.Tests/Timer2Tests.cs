@@ -62,10 +62,12 @@ insert into outcome values('10000000-0000-0000-0000-000000000001','OK'),('200000
             }
         }
 
+        const string Quality = "insert into esPublic_RemindSet(fldGuid,fldPrc,fldEnable,fldStartDate,fldEndDate) values('00000000-0000-0000-0000-00000000000A','sp_esFacility_GenerateInfo',1,'2020-01-01 00:00:00','1900-01-01 00:00:00');";
+
         [Fact]
         public void QualityTimerScansQualityDatabasesOnTheirOwnConnection()
         {
-            MakeDb("ESUAP3_Pz", "insert into esPublic_RemindSet(fldGuid,fldPrc,fldEnable,fldStartDate,fldEndDate) values('00000000-0000-0000-0000-00000000000A','sp_esFacility_GenerateInfo',1,'2020-01-01 00:00:00','1900-01-01 00:00:00');");
+            MakeDb("ESUAP3_Pz", Quality);
             using (Agent agent = Agent.Started("DBList=ESUAP3_Pz"))
             {
                 agent.Tick("mTimer2_Elapsed");
@@ -74,7 +76,28 @@ insert into outcome values('10000000-0000-0000-0000-000000000001','OK'),('200000
                 string log = Agent.WaitLog("[ESUAP3_Pz] Timer2结束扫描…");
                 Assert.Equal(new[] { "0 ESUAP3_Pz.dbo.sp_esFacility_GenerateInfo 1", "1 ESUAP3_Pz.dbo.sp_a 1", "2 other.dbo.sp_b 1", "3 ESUAP3_Pz.dbo.sp_c 1" }, Calls("ESUAP3_Pz"));
                 Assert.Contains("[ESUAP3_Pz] 成功1：由于量大暂时隐藏，如果需要修改程序|不在范围内1：隐藏|异常2：隐藏", log);
-                Assert.Equal(ConnectionState.Open, agent.Field<Dictionary<string, SqlConnection>>("pzCon")["ESUAP3_Pz"].State);
+                Assert.Equal(ConnectionState.Open, agent.Field<IDictionary<string, SqlConnection>>("pzCon")["ESUAP3_Pz"].State);
+            }
+        }
+
+        /// <summary>
+        /// A quality database whose connection fails to open as its scan starts: the scan logs it
+        /// and ends, and the database is no longer marked busy.
+        /// </summary>
+        [Fact]
+        public void QualityScanWhoseConnectionFailsEndsAsAnError()
+        {
+            MakeDb("ESUAP3_PzDown", Quality);
+            using (Agent agent = Agent.Started("DBList=ESUAP3_PzDown"))
+            {
+                string server = Agent.Sql[0].Substring(9);
+                agent.Field<IDictionary<string, SqlConnection>>("pzCon")["ESUAP3_PzDown"] = new SqlConnection("server=" + server + ";database=Master;uid=sa;pwd=wrong;");
+                agent.Field<ICollection<string>>("_lisdb").Add("ESUAP3_PzDown");
+                agent.Call("ThreadRun2", server, "ESUAP3_PzDown", "sa", Agent.Sql[2].Substring(7));
+                Assert.Contains("[ESUAP3_PzDown] Timer2连接数据库异常…Login failed for user 'sa'", Agent.Log());
+                Assert.Contains("[ESUAP3_PzDown] Timer2结束扫描…", Agent.Log());
+                Assert.Empty(agent.Field<ICollection<string>>("_lisdb"));
+                Assert.Empty(Calls("ESUAP3_PzDown"));
             }
         }
 
@@ -114,7 +137,7 @@ insert into outcome values('10000000-0000-0000-0000-000000000001','OK'),('200000
         {
             using (Agent agent = Agent.Started("DBList=ESUAP3_Stuck"))
             {
-                agent.Field<List<string>>("_lisdb").Add("ESUAP3_Stuck");
+                agent.Field<ICollection<string>>("_lisdb").Add("ESUAP3_Stuck");
                 for (int i = 0; i < 6; i++)
                 {
                     agent.Tick("mTimer2_Elapsed");

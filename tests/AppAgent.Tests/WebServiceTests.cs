@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -44,14 +45,39 @@ namespace AppAgent.Tests
             return file;
         }
 
+        static void Exec(string file, string args)
+        {
+            Process p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false });
+            p.WaitForExit();
+            Assert.Equal(0, p.ExitCode);
+        }
+
+        /// <summary>
+        /// Among the drives one that is not ready (a mount hidden under a later one): it answers 0:0.
+        /// </summary>
         [Fact]
         public void CheckdiskAnswersTheDrivesFigures()
         {
-            using (Agent agent = Started())
+            string cd = Path.Combine(Agent.Run, "cd"), rom = Path.Combine(cd, "rom"), over = Path.Combine(Agent.Run, "over");
+            Directory.CreateDirectory(rom);
+            Directory.CreateDirectory(over);
+            Exec("mount", "--bind \"" + over + "\" \"" + rom + "\"");
+            Exec("mount", "--bind \"" + over + "\" \"" + cd + "\"");
+            try
             {
-                string reply = Request("checkdisk42");
-                Assert.Matches(new Regex(@"^SubmitReloadIIS\tcheckdisk42\t.+@(\d+(\.\d)?:\d+(\.\d)?\\)+$"), reply);
-                Assert.False(File.Exists(Path.Combine(Pool, "checkdisk42.txt")));
+                using (Agent agent = Started())
+                {
+                    string reply = Request("checkdisk42");
+                    Assert.Matches(new Regex(@"^SubmitReloadIIS\tcheckdisk42\t.+@(\d+(\.\d)?:\d+(\.\d)?\\)+$"), reply);
+                    Assert.Contains(rom + cd + "@", reply);
+                    Assert.Contains("\\0:0\\", reply);
+                    Assert.False(File.Exists(Path.Combine(Pool, "checkdisk42.txt")));
+                }
+            }
+            finally
+            {
+                Exec("umount", "\"" + cd + "\"");
+                Exec("umount", "\"" + rom + "\"");
             }
         }
 
