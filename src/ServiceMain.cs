@@ -70,14 +70,14 @@ namespace AppAgent
             }
             // CountTimer1 caps how many Timer1 databases run at once. Blank gives 5, and zero or
             // negative gives 99. A non-numeric value throws out of OnStart.
-            string str2 = this.IniReadValue("CountTimer1");
-            if (str2.Equals(""))
+            string countTimer1 = this.IniReadValue("CountTimer1");
+            if (countTimer1.Equals(""))
             {
-                str2 = "5";
+                countTimer1 = "5";
             }
-            if (Convert.ToInt32(str2) > 0)
+            if (Convert.ToInt32(countTimer1) > 0)
             {
-                _countT1 = Convert.ToInt32(str2);
+                _countT1 = Convert.ToInt32(countTimer1);
             }
             else
             {
@@ -1516,13 +1516,13 @@ namespace AppAgent
             // characters, e.g. 12.3456 becomes "12.3 %" and 5 becomes "5 %".
             PerformanceCounter cpuCounter;
             cpuCounter = new PerformanceCounter("Processor", "% Processor Time", "_Total");
-            float cupValue = 0;
+            float cpuValue = 0;
             do
             {
                 System.Threading.Thread.Sleep(100);
-                cupValue = cpuCounter.NextValue();
-            } while (Convert.ToInt32(cupValue) <= 0);
-            return cupValue.ToString().Substring(0, Math.Min(4, cupValue.ToString().Length)) + " %";
+                cpuValue = cpuCounter.NextValue();
+            } while (Convert.ToInt32(cpuValue) <= 0);
+            return cpuValue.ToString().Substring(0, Math.Min(4, cpuValue.ToString().Length)) + " %";
         }
         #endregion
         /// <summary>
@@ -1969,9 +1969,9 @@ DEALLOCATE tmp_Cursor
                                 {
                                     List<string> filelist = new List<string>();
                                     // The same filelist is passed to all three calls.
-                                    UsefulHelper.ClearDirectory(UsefulHelper.GetFiles1(@"C:\Program Files (x86)\易软推送服务\Remindlog", filelist));
-                                    UsefulHelper.ClearDirectory(UsefulHelper.GetFiles1(@"C:\Program Files (x86)\易软自动执行服务\log", filelist));
-                                    UsefulHelper.ClearDirectory(UsefulHelper.GetFiles1(@"C:\Program Files (x86)\易软自动执行服务\log1", filelist));
+                                    UsefulHelper.ClearDirectory(UsefulHelper.GetOldFiles(@"C:\Program Files (x86)\易软推送服务\Remindlog", filelist));
+                                    UsefulHelper.ClearDirectory(UsefulHelper.GetOldFiles(@"C:\Program Files (x86)\易软自动执行服务\log", filelist));
+                                    UsefulHelper.ClearDirectory(UsefulHelper.GetOldFiles(@"C:\Program Files (x86)\易软自动执行服务\log1", filelist));
                                 }
                                 catch (System.Exception err)
                                 {
@@ -1989,21 +1989,21 @@ DEALLOCATE tmp_Cursor
                                     // Only folders named TempFile exactly two levels below the
                                     // fixed root are checked. A file is removed when its last
                                     // access time is more than 60 days old.
-                                    DirectoryInfo Dinfo = new DirectoryInfo(@"D:\esUap3");
-                                    DirectoryInfo[] Dinfos = Dinfo.GetDirectories();
-                                    foreach (DirectoryInfo Dinfo1 in Dinfos)
+                                    DirectoryInfo root = new DirectoryInfo(@"D:\esUap3");
+                                    DirectoryInfo[] folders = root.GetDirectories();
+                                    foreach (DirectoryInfo folder in folders)
                                     {
-                                        DirectoryInfo[] Dinfos2 = Dinfo1.GetDirectories();
-                                        foreach (DirectoryInfo Dinfo3 in Dinfos2)
+                                        DirectoryInfo[] subFolders = folder.GetDirectories();
+                                        foreach (DirectoryInfo subFolder in subFolders)
                                         {
-                                            if (Dinfo3.Name == "TempFile")
+                                            if (subFolder.Name == "TempFile")
                                             {
-                                                FileInfo[] Finfo = Dinfo3.GetFiles();
-                                                foreach (FileInfo Finfo1 in Finfo)
+                                                FileInfo[] tempFiles = subFolder.GetFiles();
+                                                foreach (FileInfo tempFile in tempFiles)
                                                 {
-                                                    if (Finfo1.LastAccessTime < System.DateTime.Now.AddDays(-60))
+                                                    if (tempFile.LastAccessTime < System.DateTime.Now.AddDays(-60))
                                                     {
-                                                        filelist.Add(Finfo1.FullName);
+                                                        filelist.Add(tempFile.FullName);
                                                     }
                                                 }
                                             }

@@ -22,7 +22,7 @@ namespace AppAgent
         /// <summary>
         /// As GetFiles, for files last written more than seven days ago.
         /// </summary>
-        public static List<string> GetFiles1(string path, List<string> list)
+        public static List<string> GetOldFiles(string path, List<string> list)
         {
             foreach (FileInfo file in new DirectoryInfo(path).GetFiles("*", SearchOption.AllDirectories))
             {
