@@ -1183,7 +1183,6 @@ namespace AppAgent
                             result = dt2.Tables[0].Rows[0][0].ToString();
                         }
                         adapter2.Dispose();
-                        TimeSpan _t = System.DateTime.Now - time1;
                         if (result == "OK") {
                             strChkGuids = strChkGuids + w + ",";
                         }
@@ -1474,9 +1473,9 @@ namespace AppAgent
                 if (drive.Name == HardDiskName && drive.IsReady)
                 {
                     //右边可用空间
-                    free = (double)drive.TotalFreeSpace / (1024.0 * 1024 * 1024);
+                    free = drive.TotalFreeSpace / (1024.0 * 1024 * 1024);
                     //左边总空间
-                    size = (double)drive.TotalSize / (1024.0 * 1024 * 1024);
+                    size = drive.TotalSize / (1024.0 * 1024 * 1024);
                     break;
                 }
             }
@@ -1492,14 +1491,13 @@ namespace AppAgent
         public string GetAllDiskSize(string HardDiskName)
         {
             double size = 0.0;
-            String hardDiskName = HardDiskName;
             DriveInfo[] drives = DriveInfo.GetDrives();
             foreach (DriveInfo drive in drives)
             {
-                if (drive.Name == hardDiskName && drive.IsReady)
+                if (drive.Name == HardDiskName && drive.IsReady)
                 {
                     //左边总空间
-                    size = (double)drive.TotalSize / (1024.0 * 1024 * 1024);
+                    size = drive.TotalSize / (1024.0 * 1024 * 1024);
                 }
             }
             size = Math.Round(size, 1);
@@ -1854,8 +1852,6 @@ namespace AppAgent
                                     // appended to each.
                                     List<string> Spath = UsefulHelper.SQLPath;
                                     foreach (string path in Spath) {
-                                        DirectoryInfo Dinfo = new DirectoryInfo(path + "\\Log");
-                                        FileInfo[] Finfo = Dinfo.GetFiles();
                                         List<string> filelist = new List<string>();
                                         UsefulHelper.ClearDirectory(UsefulHelper.GetFiles(path + "\\Log", filelist));
                                     }
