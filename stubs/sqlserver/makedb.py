@@ -14,4 +14,5 @@ for script in [os.path.join(os.path.dirname(os.path.abspath(__file__)), 'schema.
     with open(script, encoding='utf-8') as f:
         db.executescript(f.read())
 db.commit()
+db.execute('pragma journal_mode=wal')
 db.close()
